@@ -14,6 +14,7 @@ namespace Artech.TemplateEngine
 	using Artech.Packages.Patterns.Diagnostics;
 	using Artech.Genexus.Common.Objects;
 	using Artech.Genexus.Common;
+	using Group = Artech.Genexus.Common.Objects.Group;
 	
 	/// <summary>
 	/// Text-emitting template; the static fields are shared, so setting them through the instance
@@ -238,8 +239,8 @@ namespace Artech.TemplateEngine
 			// comma.
 			Write( writer, definitionTrnKeysParms);
 			Write( writer, hasDefinitionClass ? "in: &" + definitionClassField + ", " : "");
-			// idSuffix is set only when a definition exists; the definition id parameter is added
-			// whenever the instance XML asks for it.
+			// The definition id parameter is added when the instance XML asks for it and a definition
+			// exists, the only case in which idSuffix is set.
 			Write( writer, oavParameters.HasDefinitionId ? "in: &" + idSuffix + ", " : "" );
 			Write( writer, "in: &OAVAttributeId);]]>\r\n\t</Source>\r\n</Part>\r\n\r\n");
 		}
